@@ -40,7 +40,7 @@ public class JobsTests {
     }
 
     static void Put(string name, float x, float y, float z) {
-        Get(name).transform.position = new Vector3(x, y, z);
+        Get(name).position = new Vector3(x, y, z);
         if (Get(name).GetComponent<Rigidbody>() is Rigidbody body) body.velocity = Vector3.zero;
     }
 

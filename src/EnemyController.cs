@@ -134,7 +134,7 @@ public class EnemyController : MonoBehaviour {
         // The fox holds still while the player is on the nest within 7 units, is more than 8 units
         // above, or while stunned.
         if ( (playerCtrl.onNest == true && distance.magnitude < 7) || distance.y > 8 || isStunned == true) {
-            rigidBody.velocity = new Vector3(0, rigidBody.velocity.y, 0) * Time.fixedDeltaTime;
+            rigidBody.velocity = new Vector3(0, rigidBody.velocity.y, 0);
             rigidBody.transform.LookAt(playerCtrl.transform.position, Vector3.zero * Time.fixedTime);
         }
         else {

@@ -66,8 +66,8 @@ public class GameController : MonoBehaviour {
 
         SetCountTexts();
 
-        // An unset volume reads as 0, which mutes the game until the options set it.
-        volume = PlayerPrefs.GetFloat("Volume");
+        // An unset volume reads as 1, full volume.
+        volume = PlayerPrefs.GetFloat("Volume", 1);
         AudioListener.volume = volume;
 
         saver = GameObject.FindGameObjectWithTag("SaveController").GetComponent<SaveController>();

@@ -22,7 +22,7 @@ public class OptionMenuScript : MonoBehaviour {
                 break;
         }
 
-        volumeSlider.value = PlayerPrefs.GetFloat("Volume");
+        volumeSlider.value = PlayerPrefs.GetFloat("Volume", 1);
     }
 
     // Update is called once per frame

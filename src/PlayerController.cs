@@ -110,7 +110,7 @@ public class PlayerController : MonoBehaviour {
             audioSrc.clip = jumpSound;
             audioSrc.Play();
         }
-        if (Input.GetButtonUp("Jump")) {
+        if (!Input.GetButton("Jump")) {
             mouseHeldL = false;
         }
     }
@@ -195,8 +195,8 @@ public class PlayerController : MonoBehaviour {
         }
         // Only a non-dashing player loses leaves to the fox; a dashing one stuns it instead.
         if(collision.gameObject.CompareTag("Enemy") && isDashing == false) {
-            rigidBody.AddForce(collision.contacts[0].point, ForceMode.Impulse);
-            collision.gameObject.GetComponent<Rigidbody>().AddForce(collision.contacts[0].point * -0.25f, ForceMode.Impulse);
+            rigidBody.AddForce(collision.contacts[0].normal * dashSpeed, ForceMode.Impulse);
+            collision.gameObject.GetComponent<Rigidbody>().AddForce(collision.contacts[0].normal * dashSpeed * -0.25f, ForceMode.Impulse);
             gameCtrl.hit(collision.gameObject);
             audioSrc.clip = hitSound;
             audioSrc.Play();

@@ -27,7 +27,7 @@ public class StartMenuScript : MonoBehaviour {
     }
 
     private void Start() {
-        volume = PlayerPrefs.GetFloat("Volume");
+        volume = PlayerPrefs.GetFloat("Volume", 1);
         AudioListener.volume = volume;
 
         saver = GameObject.FindGameObjectWithTag("SaveController").GetComponent<SaveController>();

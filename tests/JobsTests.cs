@@ -18,6 +18,7 @@ public class JobsTests {
     public JobsTests() {
         PlayerPrefs.DeleteAll();
         Time.timeScale = 1;
+        AudioListener.volume = 0;
         Application.hasQuit = false;
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         if (SaveController.control != null) Object.Destroy(SaveController.control.gameObject);
@@ -69,6 +70,9 @@ public class JobsTests {
 
     [Fact]
     public void Start_menu_applies_volume_and_starts_levels() {
+        Run("2.1");
+        Assert.Equal(1, AudioListener.volume);
+        Assert.True(Shows("Volume 1.00"));
         PlayerPrefs.SetFloat("Volume", 0.5f);
         Program.playerMaterial.SetTexture("_MainTex", null);
         SceneManager.LoadScene(1);
@@ -134,6 +138,7 @@ public class JobsTests {
     [Fact]
     public void P_pauses_and_resumes_and_quit_returns_to_the_menu() {
         Level();
+        Assert.Equal(1, AudioListener.volume);
         Run("0.1 p");
         float time = Time.time;
         Assert.True(Shows("[Load], [Save], [Quit]"));
@@ -161,6 +166,8 @@ public class JobsTests {
         Run("1", "0.5 Jump");
         Assert.True(Get("Player").position.y > 2);
         Assert.Single(AudioSource.played, "jump");
+        Run("2", "0.1 Jump p", "0.1 p", "2", "0.1 Jump");
+        Assert.Contains("jump", AudioSource.played);
         Run("2", "0.5 Vertical=-1", "0.1 Fire1 Vertical=-1");
         Assert.Contains("dash", AudioSource.played);
         Assert.Equal("player dash", Program.playerMaterial.GetTexture("_MainTex").name);
@@ -273,6 +280,7 @@ public class JobsTests {
         Level();
         Collect(6);
         MeetFox();
+        Assert.True(Get("Player").position.z < Get("Fox").position.z - 2);
         Assert.True(Shows("Current leaves: 1 | Leaves left: 0 | Score: 0 | Fox's score: 125"));
         Put("Player", 0, 0.5f, -4);
         Run("0.1");
@@ -314,10 +322,10 @@ public class JobsTests {
     [Fact]
     public void The_fox_holds_still_near_a_nest_far_below_or_stunned() {
         Level();
-        Put("Fox", -6, 0.5f, 30);
+        Put("Fox", -6, 3, 30);
         Put("Player", -6, 0.5f, 24);
         Run("1");
-        Assert.True(Get("Fox").position.z > 29.5f);
+        Assert.True(Get("Fox").position.z > 29.5f && Get("Fox").position.y < 0.6f);
 
         Put("Lift", 0, 9, 30);
         Put("Player", 0, 9.6f, 30);

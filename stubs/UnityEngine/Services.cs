@@ -22,18 +22,17 @@ namespace UnityEngine {
 
         public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
         public static bool GetButton(string buttonName) => held.Contains(buttonName);
-        public static bool GetButtonUp(string buttonName) => !held.Contains(buttonName) && last.Contains(buttonName);
         public static bool GetKeyDown(string name) => held.Contains(name) && !last.Contains(name);
         public static bool GetKeyDown(KeyCode key) => GetKeyDown(key.ToString().ToLowerInvariant());
         public static bool GetMouseButton(int button) => held.Contains("mouse" + button);
     }
 
-    /// <summary>Kept in memory for the run; unset keys read 0.</summary>
+    /// <summary>Kept in memory for the run; unset keys read the default.</summary>
     public static class PlayerPrefs {
         static Dictionary<string, float> values = new();
 
         public static int GetInt(string key) => (int)values.GetValueOrDefault(key);
-        public static float GetFloat(string key) => values.GetValueOrDefault(key);
+        public static float GetFloat(string key, float defaultValue = 0) => values.GetValueOrDefault(key, defaultValue);
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void DeleteAll() => values.Clear();

@@ -30,9 +30,9 @@ public class PlayerController : MonoBehaviour {
 
     private bool onGround;
 
-    private bool mouseHeldL;
+    private bool jumpHeld;
 
-    private bool mouseHeldR;
+    private bool dashHeld;
 
     private float lastDash;
 
@@ -62,17 +62,16 @@ public class PlayerController : MonoBehaviour {
     // Update is called once per frame
     void Update() {
 
-        // Horizontal input scales the camera-right vector and Vertical the camera-forward one,
-        // whatever the local names say.
-        float zMovement = Input.GetAxis("Horizontal");
-        float xMovement = Input.GetAxis("Vertical");
+        // Horizontal input scales the camera-right vector and Vertical the camera-forward one.
+        float xMovement = Input.GetAxis("Horizontal");
+        float zMovement = Input.GetAxis("Vertical");
 
         Vector3 temp = Camera.main.transform.forward;
 
         // Camera axes are flattened so camera pitch doesn't push the player into or away from the
         // ground.
-        movementZ = new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z) * xMovement;
-        movementX = new Vector3(Camera.main.transform.right.x, 0, Camera.main.transform.right.z) * zMovement;
+        movementZ = new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z) * zMovement;
+        movementX = new Vector3(Camera.main.transform.right.x, 0, Camera.main.transform.right.z) * xMovement;
 
         // direction keeps the last non-zero heading, used for the speed cap and for dashing from
         // standstill.
@@ -103,20 +102,20 @@ public class PlayerController : MonoBehaviour {
     }
 
     private void Jump() {
-        // mouseHeldL makes one press give one jump; button release re-arms it.
-        if (Input.GetButton("Jump") && onGround == true && mouseHeldL == false) {
+        // jumpHeld makes one press give one jump; button release re-arms it.
+        if (Input.GetButton("Jump") && onGround == true && jumpHeld == false) {
             rigidBody.AddForce(jumpDirection * jump, ForceMode.Impulse);
-            mouseHeldL = true;
+            jumpHeld = true;
             audioSrc.clip = jumpSound;
             audioSrc.Play();
         }
         if (!Input.GetButton("Jump")) {
-            mouseHeldL = false;
+            jumpHeld = false;
         }
     }
 
     private void Dash() {
-        if (Input.GetButton("Fire1") && onGround == true && mouseHeldR == false) {
+        if (Input.GetButton("Fire1") && onGround == true && dashHeld == false) {
             rigidBody.AddForce((movementZ + movementX) * dashSpeed, ForceMode.Impulse);
             // With no input, the dash follows the last heading instead.
             if ((movementZ + movementX).magnitude == 0) {
@@ -128,7 +127,7 @@ public class PlayerController : MonoBehaviour {
             audioSrc.clip = dashSound;
             audioSrc.Play();
             isDashing = true;
-            mouseHeldR = true;
+            dashHeld = true;
             lastDash = Time.time;
         }
 
@@ -138,7 +137,7 @@ public class PlayerController : MonoBehaviour {
 
         // A new dash needs the button released and more than 1 second since the last one.
         if(!Input.GetButton("Fire1") && Time.time - lastDash > 1) {
-            mouseHeldR = false;
+            dashHeld = false;
         }
     }
 

@@ -177,13 +177,11 @@ public class EnemyController : MonoBehaviour {
     }
 
     private void OnCollisionStay(Collision collision) {
-        Vector3 tempVec = jumpDirection;
         // Only contacts facing less than 90 degrees from up, and not with another fox, set the
         // jump direction; otherwise the previous one is kept.
         if (Vector3.Angle(Vector3.up, collision.contacts[0].normal) < 90 && !collision.gameObject.CompareTag("Enemy")) {
             jumpDirection = collision.contacts[0].normal;
         }
-        else jumpDirection = tempVec;
     }
 
     private void OnCollisionEnter(Collision collision) {

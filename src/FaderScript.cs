@@ -20,8 +20,7 @@ public class FaderScript : MonoBehaviour {
         // Negative depth draws the overlay on top of other OnGUI content.
         GUI.depth = drawDepth;
 
-        Rect tempRect = new Rect(0, 0, Screen.width, Screen.height);
-        GUI.DrawTexture(tempRect, fadeOutTexture);
+        GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), fadeOutTexture);
     }
 
     public float BeginFade(int direction)

@@ -177,8 +177,7 @@ public class GameController : MonoBehaviour {
     }
 
     public void activateLift() {
-        GameObject key = GameObject.FindGameObjectWithTag("Lift");
-        key.GetComponent<LiftController>().enabled = true;
+        GameObject.FindGameObjectWithTag("Lift").GetComponent<LiftController>().enabled = true;
         lift = true;
         liftTime = Time.time;
     }

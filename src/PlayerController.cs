@@ -66,8 +66,6 @@ public class PlayerController : MonoBehaviour {
         float xMovement = Input.GetAxis("Horizontal");
         float zMovement = Input.GetAxis("Vertical");
 
-        Vector3 temp = Camera.main.transform.forward;
-
         // Camera axes are flattened so camera pitch doesn't push the player into or away from the
         // ground.
         movementZ = new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z) * zMovement;
@@ -142,11 +140,9 @@ public class PlayerController : MonoBehaviour {
     }
 
     private void OnCollisionStay(Collision collision) {
-        Vector3 tempVec = jumpDirection;
         if(Vector3.Angle(Vector3.up, collision.contacts[0].normal) < 90 && !collision.gameObject.CompareTag("Enemy")) {
             jumpDirection = collision.contacts[0].normal;
         }
-        else jumpDirection = tempVec;
     }
 
     private void OnTriggerEnter(Collider other) {

@@ -55,7 +55,7 @@ public class EnemyController : MonoBehaviour {
 
     private GameObject gameObj;
 
-    private AudioSource audiSrc;
+    private AudioSource audioSrc;
 
     private Animator anim;
 
@@ -68,7 +68,7 @@ public class EnemyController : MonoBehaviour {
         distance = player.transform.position - rigidBody.transform.position;
         gameObj = GameObject.FindGameObjectWithTag("GameController");
         playerCtrl = player.GetComponent<PlayerController>();
-        audiSrc = GetComponent<AudioSource>();
+        audioSrc = GetComponent<AudioSource>();
         anim = GetComponent<Animator>();
         // 0 is normal; any positive value adds jumping and dashing to the chase.
         hard = PlayerPrefs.GetInt("Difficulty");
@@ -152,8 +152,8 @@ public class EnemyController : MonoBehaviour {
         if ( distance.y > 2 && distance.y <= 8 && onGround == true && isJumping == false && isStunned == false ) {
                 rigidBody.AddForce(jumpDirection * jump, ForceMode.Impulse);
                 isJumping = true;
-                audiSrc.clip = jumpSound;
-                audiSrc.Play();
+                audioSrc.clip = jumpSound;
+                audioSrc.Play();
         }
     }
 
@@ -164,8 +164,8 @@ public class EnemyController : MonoBehaviour {
             if(direction.magnitude == 0) {
                 rigidBody.AddForce(Vector3.forward * dashSpeed, ForceMode.Impulse);
             }
-            audiSrc.clip = dashSound;
-            audiSrc.Play();
+            audioSrc.clip = dashSound;
+            audioSrc.Play();
             isDashing = true;
             lastDash = Time.time;
         }

@@ -10,7 +10,7 @@ public class CameraController : MonoBehaviour {
 
     private Vector3 offset;
 
-    private Vector3 offset1;
+    private Vector3 orbitOffset;
 
     private int cam;
 
@@ -26,7 +26,7 @@ public class CameraController : MonoBehaviour {
         // Mode 1 keeps the camera-to-player offset from the scene's starting layout, so moving the
         // camera in the editor changes this view.
         offset = transform.position - player.transform.position;
-        offset1 = new Vector3(0, 10, -10);
+        orbitOffset = new Vector3(0, 10, -10);
     }
 
     // Update is called once per frame
@@ -55,9 +55,9 @@ public class CameraController : MonoBehaviour {
                     if (Input.GetMouseButton(2)) {
                         // Holding the middle mouse button orbits the mode-2 offset around world
                         // up, two degrees per unit of mouse X.
-                        offset1 = Quaternion.AngleAxis(Input.GetAxis("Mouse X") * 2, Vector3.up) * offset1;
+                        orbitOffset = Quaternion.AngleAxis(Input.GetAxis("Mouse X") * 2, Vector3.up) * orbitOffset;
                     }
-                    transform.position = player.transform.position + offset1;
+                    transform.position = player.transform.position + orbitOffset;
                     transform.LookAt(player.transform.position);
                     break;
             }

@@ -58,7 +58,7 @@ public static class Program {
     }
 
     static void Play(float seconds, IEnumerable<string> inputs) {
-        int frames = Math.Max(1, (int)Math.Round(seconds / 0.02f));
+        int frames = Math.Max(1, (int)Math.Round(seconds / Time.fixedDeltaTime));
         for (int i = 0; i < frames && !Application.hasQuit; i++) {
             Input.axes.Clear();
             Input.held.Clear();

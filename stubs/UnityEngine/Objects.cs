@@ -156,7 +156,7 @@ namespace UnityEngine {
 
         public static void Frame() {
             inFrame = true;
-            Time.deltaTime = 0.02f * Time.timeScale;
+            Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Awaken();
             foreach (MonoBehaviour m in Live<MonoBehaviour>())
